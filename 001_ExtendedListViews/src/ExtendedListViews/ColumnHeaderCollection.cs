@@ -89,6 +89,7 @@ namespace GALRILOR.ExtendedListViews
 
 			set
 			{
+				value.Index = index;
 				List[index]= value;
 				((ToggleColumnHeader)(List[index])).WidthResized+=new IndexEventHandler(OnWidthResized);
 				OnColumnCountChanged();
