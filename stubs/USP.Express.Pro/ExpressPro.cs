@@ -123,19 +123,12 @@ namespace USP.Express.Pro
 	/// <summary>
 	/// The value given to a variable for one evaluation
 	/// </summary>
-	public class VariableValue
+	public class VariableValue : Variable
 	{
-		private string name;
-		private Type type;
-
-		public VariableValue(string name, Type type)
+		public VariableValue(string name, Type type) : base(name, type)
 		{
-			this.name = name;
-			this.type = type;
 		}
 
-		public string Name { get { return name; } }
-		public Type Type { get { return type; } }
 		public object Value { get; set; }
 	}
 
