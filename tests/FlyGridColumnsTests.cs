@@ -21,6 +21,7 @@ namespace Tests
 		public int Count { get; set; }
 		public DateTime When { get; set; }
 		public Color Colour { get; set; }
+		public Image Picture { get; set; }
 	}
 
 	public class FlyGridColumnsTests
@@ -172,6 +173,25 @@ namespace Tests
 			Assert.Equal(Color.Red, record.Colour);
 			grid.Selected = grid.Nodes[1];
 			Assert.Equal(EditorStyle.AllowCustomDropDown, column.EditorStyle);
+		}
+
+		[Fact]
+		public void PickedImageIsStoredAsItIs()
+		{
+			using (Bitmap bitmap = new Bitmap(2, 2))
+			{
+				StronglyTypedColumn column = new StronglyTypedColumn("Picture", "Picture", typeof(Image));
+				NodeBase node = Grid(column, new Record()).Nodes[0];
+				column.SetValue(node, bitmap);
+				Assert.Same(bitmap, ((Record)node.Value).Picture);
+
+				Record record = new Record();
+				PropertyEditColumn property = new PropertyEditColumn("Value");
+				FlyGrid grid = Grid(property, TypeDescriptor.GetProperties(record)["Picture"]);
+				property.EditObject = record;
+				property.SetValue(grid.Nodes[0], bitmap);
+				Assert.Same(bitmap, record.Picture);
+			}
 		}
 
 		[Fact]

@@ -357,7 +357,7 @@ namespace JalveVex.Windows.Forms.Grids
 		public override void SetValue(NodeBase node, object value)
 		{
 			Type type = OnGetDataType(node);
-			if (type != null && value.GetType() != type)
+			if (type != null && !type.IsInstanceOfType(value))
 			{
 				if (type.IsEnum && value is string)
 				{

@@ -123,7 +123,7 @@ namespace JalveVex.Windows.Forms.Grids
 			if (pd != null)
 			{
 				TypeConverter cvt = pd.Converter == null ? TypeDescriptor.GetConverter(pd.PropertyType) : pd.Converter;
-				if (value != null && pd.PropertyType != value.GetType())
+				if (value != null && !pd.PropertyType.IsInstanceOfType(value))
 				{
 					value = cvt.ConvertFrom(GetContext(node), System.Globalization.CultureInfo.InvariantCulture, value);
 				}
