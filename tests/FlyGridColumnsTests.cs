@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
+using System.Globalization;
+using System.Threading;
 using JalveVex.Windows.Forms.Data;
 using JalveVex.Windows.Forms.Design;
 using JalveVex.Windows.Forms.Grids;
@@ -60,6 +62,7 @@ namespace Tests
 			NumberColumn amount = new NumberColumn("Amount", "Amount");
 			amount.NumberType = TypeCode.Double;
 			NodeBase other = Grid(amount, new Record()).Nodes[0];
+			Assert.Equal(string.Empty, amount.GetEditValue(other));
 			amount.SetValue(other, "42");
 			Assert.Equal(42.0, ((Record)other.Value).Amount);
 		}
@@ -127,6 +130,20 @@ namespace Tests
 			Assert.Equal(Kind.C, grid.Nodes[0].Value);
 			Assert.Equal(Color.Blue, grid.Nodes[1].Value);
 			Assert.Equal(12, grid.Nodes[4].Value);
+
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				grid.Nodes.Add(new NodeBase(1.5));
+				Assert.Equal("1,5", column.GetEditValue(grid.Nodes[5]));
+				column.SetValue(grid.Nodes[5], "2,5");
+				Assert.Equal(2.5, grid.Nodes[5].Value);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

@@ -142,6 +142,27 @@ namespace Tests
 			Key(port.editor, Keys.Up);
 			Assert.Equal(new DateTime(2027, 1, 12), ((Record)node.Value).When);
 			Assert.Equal("2027-01-12", port.editor.Text);
+			Key(port.editor, Keys.Enter);
+			when.FormatString = "yyyy-MM-dd HH:mm";
+			Key(port, Keys.F2);
+			port.editor.Select(11, 0);
+			Key(port.editor, Keys.Up);
+			Assert.Equal(new DateTime(2027, 1, 12, 1, 0, 0), ((Record)node.Value).When);
+
+			Key(port.editor, Keys.Enter);
+			NumberColumn amount = new NumberColumn("Amount", "Amount");
+			amount.NumberType = TypeCode.Double;
+			grid.Columns.Add(amount);
+			((Record)node.Value).Amount = 100.0;
+			Key(port, Keys.Right);
+			Key(port, Keys.Right);
+			Key(port, Keys.F2);
+			Key(port.editor, Keys.Up);
+			Assert.Equal(0.0, ((Record)node.Value).Amount);
+			amount.NumberType = TypeCode.Byte;
+			((Record)node.Value).Amount = (byte)0;
+			Key(port.editor, Keys.Down);
+			Assert.Equal((byte)100, ((Record)node.Value).Amount);
 		}
 
 		[Fact]

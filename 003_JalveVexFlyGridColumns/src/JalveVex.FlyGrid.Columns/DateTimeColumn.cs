@@ -278,7 +278,7 @@ namespace JalveVex.Windows.Forms.Grids
 				value = value.AddMonths(step);
 			else if (s == "d")
 				value = value.AddDays(step);
-			else if (s == "h")
+			else if (s == "h" || s == "H")
 				value = value.AddHours(step);
 			else if (s == "m")
 				value = value.AddMinutes(step);

@@ -366,7 +366,7 @@ namespace JalveVex.Windows.Forms.Grids
 				else
 				{
 					TypeConverter converter = TypeDescriptor.GetConverter(type);
-					value = converter.ConvertFrom(GetContext(node), CultureInfo.InvariantCulture, value);
+					value = converter.ConvertFrom(GetContext(node), CultureInfo.CurrentCulture, value);
 				}
 			}
 			base.SetValue(node, value);

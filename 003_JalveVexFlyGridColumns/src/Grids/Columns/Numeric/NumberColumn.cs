@@ -92,7 +92,7 @@ namespace JalveVex.Windows.Forms.Grids
 			{
 			IFormattable f = GetValue(node) as IFormattable;
 			if (f==null)
-				return "Value can't be formatted.";
+				return base.GetTextValue(node);
 			else 
 
 				return f.ToString(null, NumberFormatInfo.CurrentInfo);
@@ -186,7 +186,7 @@ namespace JalveVex.Windows.Forms.Grids
 					inc = (decimal)(1 / Math.Pow(10, n));
 				}			
 
-				if (empty || value.Equals(maxValue))
+				if (empty || value.Equals(Convert.ChangeType(maxValue, numberType)))
 					value = minValue;
 				else
 				{
@@ -253,7 +253,7 @@ namespace JalveVex.Windows.Forms.Grids
 				}			
 
 				
-				if (empty || value.Equals(minValue))
+				if (empty || value.Equals(Convert.ChangeType(minValue, numberType)))
 					value = maxValue;
 				else
 				{
