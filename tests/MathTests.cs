@@ -91,7 +91,7 @@ namespace Tests
 			IEquationParser parser = new CUSPParser();
 			parser.AddPossibleVariable("x");
 
-			Assert.ThrowsAny<Exception>(() => parser.Parse("x + z"));
+			Assert.Throws<USP.Express.Pro.Exceptions.ParseException>(() => parser.Parse("x + z"));
 		}
 	}
 }

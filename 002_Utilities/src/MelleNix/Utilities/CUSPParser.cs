@@ -50,10 +50,12 @@ namespace GALRILOR.Math
 			catch( USP.Express.Pro.Exceptions.ParseException pe )
 			{
 				Debug.Assert(false, pe.Message);
+				throw;
 			}
 			catch( Exception e )
 			{
 				Debug.Assert(false, e.Message);
+				throw;
 			}
 			return new CUSPEquation( tree );
 		}
