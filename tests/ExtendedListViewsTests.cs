@@ -63,9 +63,11 @@ namespace Tests
 			columns.WidthResized += delegate(object sender, IndexEventArgs e) { resized.Add(e.Index); };
 			columns.ColumnCountChanged += delegate { countChanges++; };
 
+			ToggleColumnHeader replaced = columns[2];
 			ToggleColumnHeader replacement = Header("D");
 			columns[2] = replacement;
 			Resize(replacement, 40);
+			Resize(replaced, 40);
 
 			Assert.Same(replacement, columns[2]);
 			Assert.Equal(new int[] { 2 }, resized.ToArray());
@@ -76,14 +78,22 @@ namespace Tests
 		public void RemovingAndClearingReportCountChanges()
 		{
 			ColumnHeaderCollection columns = new ColumnHeaderCollection();
-			columns.AddRange(new ToggleColumnHeader[] { Header("A"), Header("B") });
+			ToggleColumnHeader a = Header("A"), b = Header("B"), c = Header("C");
+			columns.AddRange(new ToggleColumnHeader[] { a, b, c });
 			int countChanges = 0;
+			List<int> resized = new List<int>();
 			columns.ColumnCountChanged += delegate { countChanges++; };
+			columns.WidthResized += delegate(object sender, IndexEventArgs e) { resized.Add(e.Index); };
 
 			columns.RemoveAt(0);
 			Assert.Equal(1, countChanges);
+			Resize(a, 30);
+			Resize(c, 30);
+			Assert.Equal(new int[] { 1 }, resized.ToArray());
 			columns.Clear();
 			Assert.Equal(2, countChanges);
+			Resize(b, 40);
+			Assert.Equal(new int[] { 1 }, resized.ToArray());
 		}
 
 		[Fact]

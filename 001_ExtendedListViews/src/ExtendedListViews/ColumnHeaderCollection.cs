@@ -96,6 +96,13 @@ namespace GALRILOR.ExtendedListViews
 			}
 		}
 
+		protected override void OnClear()
+		{
+			foreach(ToggleColumnHeader colhead in this.List)
+				colhead.WidthResized-=new IndexEventHandler(OnWidthResized);
+			base.OnClear();
+		}
+
 		protected override void OnClearComplete()
 		{
 			base.OnClearComplete();
@@ -111,11 +118,15 @@ namespace GALRILOR.ExtendedListViews
 		protected override void OnRemoveComplete(int index, object value)
 		{
 			base.OnRemoveComplete (index, value);
+			((ToggleColumnHeader)value).WidthResized-=new IndexEventHandler(OnWidthResized);
+			for(int i = index; i < this.List.Count; i++)
+				((ToggleColumnHeader)this.List[i]).Index=i;
 			OnColumnCountChanged();			
 		}
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
 			base.OnSetComplete (index, oldValue, newValue);
+			((ToggleColumnHeader)oldValue).WidthResized-=new IndexEventHandler(OnWidthResized);
 			OnColumnCountChanged();
 		}
 	}
