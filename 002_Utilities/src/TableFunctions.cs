@@ -10,121 +10,120 @@ namespace GALRILOR.Math
 
     public static double FindAssociatedTableValue(double dAxisRealValue, double[] pAxisTable, double[] pValuesTable)
     {
-      double num1 = 0.0;
-      int index1 = 0;
-      int index2 = 0;
+      double fraction = 0.0;
+      int upperIndex = 0;
+      int lowerIndex = 0;
       int length = pValuesTable.Length;
       if (dAxisRealValue <= pAxisTable[0])
       {
-        index2 = 0;
-        index1 = 0;
+        lowerIndex = 0;
+        upperIndex = 0;
       }
       else if (dAxisRealValue >= pAxisTable[length - 1])
       {
-        index2 = length - 1;
-        index1 = length - 1;
+        lowerIndex = length - 1;
+        upperIndex = length - 1;
       }
       else
       {
-        for (int index3 = 0; index3 < length - 1; ++index3)
+        for (int i = 0; i < length - 1; ++i)
         {
-          double num2 = pAxisTable[index3];
-          double num4 = pAxisTable[index3 + 1];
-          if (dAxisRealValue == num2)
+          double lowerAxisValue = pAxisTable[i];
+          double upperAxisValue = pAxisTable[i + 1];
+          if (dAxisRealValue == lowerAxisValue)
           {
-            index2 = index3;
-            index1 = index3;
+            lowerIndex = i;
+            upperIndex = i;
             break;
           }
-          if (dAxisRealValue > num2 && dAxisRealValue < num4)
+          if (dAxisRealValue > lowerAxisValue && dAxisRealValue < upperAxisValue)
           {
-            index2 = index3;
-            index1 = index3 + 1;
-            num1 = (dAxisRealValue - num2) / (num4 - num2);
+            lowerIndex = i;
+            upperIndex = i + 1;
+            fraction = (dAxisRealValue - lowerAxisValue) / (upperAxisValue - lowerAxisValue);
             break;
           }
         }
       }
-      double num3 = pValuesTable[index2];
-      return (pValuesTable[index1] - num3) * num1 + num3;
+      double lowerValue = pValuesTable[lowerIndex];
+      return (pValuesTable[upperIndex] - lowerValue) * fraction + lowerValue;
     }
 
     public static double[] Interpolate(int iStartIndex, int iEndIndex, double dStartValue, double dEndValue, double[] pScaleArray)
     {
-      int num1 = iEndIndex - iStartIndex - 1;
-      if (num1 < 1)
-        return (double[]) null;
-      double[] numArray = new double[num1];
-      double num4 = (dEndValue - dStartValue) / (pScaleArray[iEndIndex] - pScaleArray[iStartIndex]);
-      int index1 = iStartIndex + 1;
-      for (int num2 = 0; num2 < num1; ++num2)
+      int count = iEndIndex - iStartIndex - 1;
+      if (count < 1)
+        return null;
+      double[] values = new double[count];
+      double slope = (dEndValue - dStartValue) / (pScaleArray[iEndIndex] - pScaleArray[iStartIndex]);
+      int firstIndex = iStartIndex + 1;
+      for (int i = 0; i < count; ++i)
       {
-        int num3 = index1 + num2;
-        numArray[num2] = (pScaleArray[num3] - pScaleArray[iStartIndex]) * num4 + dStartValue;
+        int scaleIndex = firstIndex + i;
+        values[i] = (pScaleArray[scaleIndex] - pScaleArray[iStartIndex]) * slope + dStartValue;
       }
-      return numArray;
+      return values;
     }
 
     public static double[] LinearExtrapolate(int iStartIndex, int iEndIndex, double dY1, double dY2, double[] pScaleArray, bool bReverse)
     {
-      int num1 = bReverse ? iStartIndex - iEndIndex - 1 : iEndIndex - iStartIndex - 1;
-      if (num1 < 1)
-        return (double[]) null;
-      double num2 = pScaleArray[iStartIndex];
-      double num3 = bReverse ? pScaleArray[iStartIndex - 1] : pScaleArray[iStartIndex + 1];
-      double num4 = (dY1 - dY2) / (num2 - num3);
-      double num5 = dY1 - num4 * num2;
-      double[] numArray = new double[num1];
-      int index1 = iStartIndex - 2;
-      for (int index2 = 0; index2 < num1; ++index2)
+      int count = bReverse ? iStartIndex - iEndIndex - 1 : iEndIndex - iStartIndex - 1;
+      if (count < 1)
+        return null;
+      double x1 = pScaleArray[iStartIndex];
+      double x2 = bReverse ? pScaleArray[iStartIndex - 1] : pScaleArray[iStartIndex + 1];
+      double slope = (dY1 - dY2) / (x1 - x2);
+      double intercept = dY1 - slope * x1;
+      double[] values = new double[count];
+      int reverseIndex = iStartIndex - 2;
+      for (int i = 0; i < count; ++i)
       {
-        int index3 = bReverse ? index1 : iStartIndex + index2 + 2;
-        numArray[index2] = pScaleArray[index3] * num4 + num5;
-        --index1;
+        int scaleIndex = bReverse ? reverseIndex : iStartIndex + i + 2;
+        values[i] = pScaleArray[scaleIndex] * slope + intercept;
+        --reverseIndex;
       }
-      return numArray;
+      return values;
     }
 
     public static double[] QuadraticExtrapolate(int iStartIndex, int iEndIndex, double dY1, double dY2, double dY3, double[] pScaleArray, bool bReverse)
     {
-      int num1 = bReverse ? iStartIndex - iEndIndex - 2 : iEndIndex - iStartIndex - 2;
-      if (num1 < 1)
-        return (double[]) null;
-      double num2 = pScaleArray[iStartIndex];
-      double num3;
-      double num4;
+      int count = bReverse ? iStartIndex - iEndIndex - 2 : iEndIndex - iStartIndex - 2;
+      if (count < 1)
+        return null;
+      double x1 = pScaleArray[iStartIndex];
+      double x2;
+      double x3;
       if (bReverse)
       {
-        num3 = pScaleArray[iStartIndex - 1];
-        num4 = pScaleArray[iStartIndex - 2];
+        x2 = pScaleArray[iStartIndex - 1];
+        x3 = pScaleArray[iStartIndex - 2];
       }
       else
       {
-        num3 = pScaleArray[iStartIndex + 1];
-        num4 = pScaleArray[iStartIndex + 2];
+        x2 = pScaleArray[iStartIndex + 1];
+        x3 = pScaleArray[iStartIndex + 2];
       }
-      double num5 = num4 - num2;
-      double num6 = dY2 - dY1;
-      double num7 = num3 - num2;
-      double num8 = (dY3 - dY1 - num6 * num5 / num7) / (System.Math.Pow(num4, 2.0) - System.Math.Pow(num2, 2.0) - (System.Math.Pow(num3, 2.0) - System.Math.Pow(num2, 2.0)) * num5 / num7);
-      double num9 = (num6 - (System.Math.Pow(num3, 2.0) - System.Math.Pow(num2, 2.0)) * num8) / num7;
-      double num10 = dY1 - System.Math.Pow(num2, 2.0) * num8 - num9 * num2;
-      double[] numArray = new double[num1];
-      int index1 = 0;
-      if (0 < num1)
+      double dx31 = x3 - x1;
+      double dy21 = dY2 - dY1;
+      double dx21 = x2 - x1;
+      double a = (dY3 - dY1 - dy21 * dx31 / dx21) / (System.Math.Pow(x3, 2.0) - System.Math.Pow(x1, 2.0) - (System.Math.Pow(x2, 2.0) - System.Math.Pow(x1, 2.0)) * dx31 / dx21);
+      double b = (dy21 - (System.Math.Pow(x2, 2.0) - System.Math.Pow(x1, 2.0)) * a) / dx21;
+      double c = dY1 - System.Math.Pow(x1, 2.0) * a - b * x1;
+      double[] values = new double[count];
+      int i = 0;
+      if (0 < count)
       {
-        int index2 = iStartIndex - 3;
+        int reverseIndex = iStartIndex - 3;
         do
         {
-          double num11 = pScaleArray[bReverse ? index2 : iStartIndex + index1 + 3];
-          double num12 = System.Math.Pow(num11, 2.0) * num8 + num11 * num9 + num10;
-          numArray[index1] = num12;
-          ++index1;
-          --index2;
+          double x = pScaleArray[bReverse ? reverseIndex : iStartIndex + i + 3];
+          values[i] = System.Math.Pow(x, 2.0) * a + x * b + c;
+          ++i;
+          --reverseIndex;
         }
-        while (index1 < num1);
+        while (i < count);
       }
-      return numArray;
+      return values;
     }
 
     public static int TableMax(int[,] pTable)
