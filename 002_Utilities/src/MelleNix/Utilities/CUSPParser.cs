@@ -17,11 +17,10 @@ namespace GALRILOR.Math
 		{
 			m_pParser = new USP.Express.Pro.Parser();
 		}
-		#region IEquationParse members
+		#region IEquationParser members
 		public virtual void AddPossibleVariable(string strName, Type pType )
 		{
-			USP.Express.Pro.Variable tmp = new USP.Express.Pro.Variable(strName, pType );
-			m_pParser.Variables.Add(tmp);
+			m_pParser.Variables.Add(new USP.Express.Pro.Variable(strName, pType ));
 		}
 
 		public virtual void AddPossibleVariable(string strName)
@@ -31,8 +30,7 @@ namespace GALRILOR.Math
 
 		public virtual void AddPossibleConstant(string strName, Type pType, object pValue)
 		{
-			USP.Express.Pro.Constant tmp = new CUSPConstant(strName, pType, pValue );
-			m_pParser.Constants.Add(tmp);
+			m_pParser.Constants.Add(new CUSPConstant(strName, pType, pValue ));
 		}
 
 		public virtual void AddPossibleConstant(string strName, object pValue)
@@ -113,8 +111,7 @@ namespace GALRILOR.Math
 				{
 					do
 					{
-						CUSPVariable tmp = new CUSPVariable(iter.Current as USP.Express.Pro.VariableValue );
-						m_pVariables.Add(tmp);
+						m_pVariables.Add(new CUSPVariable(iter.Current as USP.Express.Pro.VariableValue ));
 					}while( iter.MoveNext() == true );
 				}
 			}
@@ -167,8 +164,7 @@ namespace GALRILOR.Math
 			public CUSPEquation(USP.Express.Pro.ExpressionTree pExpressionTree)
 			{
 				m_pExpressionTree = pExpressionTree;
-				USP.Express.Pro.VariableValuesCollection collection = pExpressionTree.GetUsedVariables();
-				m_pVariables = new CUSPVariableCollection(collection);
+				m_pVariables = new CUSPVariableCollection(pExpressionTree.GetUsedVariables());
 			}
 			#region members of IEquation
 			public virtual IVariableCollection GetVariablesUsed()
