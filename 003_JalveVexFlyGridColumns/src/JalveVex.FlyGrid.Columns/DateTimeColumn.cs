@@ -117,9 +117,7 @@ namespace JalveVex.Windows.Forms.Grids
 		/// and override this method</remarks>
 		public override string GetEditValue(NodeBase node)
 		{
-			string value = base.GetTextValue (node);
-
-			return value;
+			return base.GetTextValue (node);
 		}
 		private object ConvertToDateTime(object value)
 		{
@@ -128,7 +126,7 @@ namespace JalveVex.Windows.Forms.Grids
 				if (value == null || value == DBNull.Value || value as string == string.Empty)
 					return null;
 				if (value is DateTime)
-					return (DateTime)value;
+					return value;
 				if (value is string && FormatString != string.Empty)
 				{
 					return DateTime.ParseExact((value as string).Trim(), FormatString, null);

@@ -98,8 +98,7 @@ namespace JalveVex.Windows.Forms.Grids
 				Type type = OnGetDataType(node);
 				if (editor != null)
 				{
-					UITypeEditorEditStyle type_editor_style = editor.GetEditStyle(context);
-					switch (type_editor_style)
+					switch (editor.GetEditStyle(context))
 					{
 						case UITypeEditorEditStyle.DropDown:
 							return EditorStyle.AllowCustomDropDown;
@@ -146,8 +145,7 @@ namespace JalveVex.Windows.Forms.Grids
 		/// <returns>Image preview size</returns>
 		protected virtual Size GetImageSize(Rectangle cellRect)
 		{
-			Size size = new Size(20, cellRect.Height - 2);
-			return size;
+			return new Size(20, cellRect.Height - 2);
 		}
 
 		/// <summary>
@@ -218,7 +216,7 @@ namespace JalveVex.Windows.Forms.Grids
 			{
 				get
 				{
-					return col == null ? (IContainer)null : col.Container;
+					return col == null ? null : col.Container;
 				}
 			}
 
@@ -387,7 +385,7 @@ namespace JalveVex.Windows.Forms.Grids
 				TypeConverter cnv = TypeDescriptor.GetConverter(type);
 				if (cnv != null)
 				{
-					return cnv.ConvertToString(GetContext(node), GetValue(node) as object);
+					return cnv.ConvertToString(GetContext(node), GetValue(node));
 				}
 			}
 			return base.GetTextValue(node);

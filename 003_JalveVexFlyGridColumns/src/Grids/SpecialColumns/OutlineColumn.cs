@@ -212,7 +212,7 @@ namespace JalveVex.Windows.Forms.Grids
 					num.ToString(), null,
 					ContentAlignment.MiddleCenter, ContentAlignment.TopCenter,
 					dci.Font, this.BackColor, this.ForeColor,
-					(((SplitViews)grid).GetButtonStyle()),
+					grid.GetButtonStyle(),
 					num==ButtonPressed? ColumnState.Down : ColumnState.Normal,
 					this.StringFormat,
 					r,
@@ -468,7 +468,7 @@ namespace JalveVex.Windows.Forms.Grids
             FlyGrid grid = dci.grid.FlyGrid;
 			DrawManager.DrawButton(dci.g, grid, null, null, ContentAlignment.MiddleCenter, ContentAlignment.TopCenter,
 				dci.Font, this.BackColor, this.ForeColor,
-				((SplitViews)grid).GetButtonStyle(), ColumnState.Normal, this.StringFormat, rectangle, false, this);
+				grid.GetButtonStyle(), ColumnState.Normal, this.StringFormat, rectangle, false, this);
 			
 			int border = 3;
 
